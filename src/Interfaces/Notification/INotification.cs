@@ -1,0 +1,6 @@
+namespace dalrimex.CQRS.Interfaces.Notification;
+
+public interface INotification
+    : MediatR.INotification
+{
+}

@@ -1,0 +1,8 @@
+using MediatR;
+
+namespace dalrimex.CQRS.Interfaces.Query;
+
+public interface IQuery<out TResponse>
+    : IRequest<TResponse>
+{
+}

@@ -1,4 +1,6 @@
+using dalrimex.CQRS.Middlewares;
 using FluentValidation;
+using MediatR;
 using Microsoft.Extensions.DependencyInjection;
 using Scrutor;
 
@@ -6,6 +8,19 @@ namespace dalrimex.CQRS.Helpers;
 
 public static class StartupHelpers
 {
+    public static IServiceCollection AddCQRS(this IServiceCollection services, params Type[] types)
+    {
+        services.AddMediatR(config =>
+        {
+            config.RegisterServicesFromAssemblies(types.Select(t => t.Assembly).Distinct().ToArray());
+            config.AddOpenBehavior(typeof(LoggingBehavior<,>));
+            config.AddOpenBehavior(typeof(ValidationBehavior<,>));
+        });
+        services.AddValidators(types);
+        services.TryDecorate(typeof(INotificationHandler<>), typeof(NotificationHandlerLoggingDecorator<>));
+        return services;
+    }
+
     /// <summary>
     /// Registers every IValidator class in the given types' assemblies as transient, under all of
     /// its interfaces, such as IValidator&lt;T&gt;.

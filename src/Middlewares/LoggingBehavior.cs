@@ -49,7 +49,7 @@ public class LoggingBehavior<TCommand, TResponse> : IPipelineBehavior<TCommand, 
         {
             stopwatch.Stop();
 
-            _logger.LogInformation(
+            _logger.LogError(
                 ex,
                 "Error while handling {CommandType} ({ElapsedTime} ms).",
                 commandType,
